@@ -126,7 +126,7 @@ public static class Scene
         p.bigjump = effects.AddComponent<ParticleSystem>();
 
         GameObject enemies = Obj("Enemies", null);
-        float[] lanes = { -4, -2, 2, 4 };
+        float[] lanes = { -4.5f, -2, 2.5f, 4 };
         for (int i = 0; i < lanes.Length; i++)
         {
             GameObject slot = Obj("Slot " + (i + 1), enemies, lanes[i], 0.5f, 2);
