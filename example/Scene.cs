@@ -5,7 +5,7 @@ using UnityEngine.UI;
 // Builds the game's one scene in code, with the objects and fields the scripts look up. Art is blank.
 public static class Scene
 {
-    public const float PlayerSpeed = 900f, EnemySpeed = 650f, Mass = 1f, Drag = 1.5f;
+    public const float PlayerSpeed = 900f, EnemySpeed = 550f, Mass = 1f, Drag = 1.5f;
 
     static GameObject Obj(string name, GameObject parent, float x = 0, float y = 0, float z = 0, bool active = true)
     {

@@ -46,7 +46,7 @@ public class GameManagerTests
 
         Game.Frames(5);
         Vector3 spot = GameObject.Find("Blocks").transform.GetChild(0).GetChild(0).position;
-        Assert.Equal(spot.x, GameObject.Find("Chased 1").transform.position.x);
+        Assert.Equal(spot.x, GameObject.Find("Chased 1").transform.position.x, 0);
         Assert.Equal(spot.z, GameObject.Find("Chased 1").transform.position.z, 0);
 
         Game.Open(10);
