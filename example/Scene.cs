@@ -201,7 +201,7 @@ public static class Scene
         LevelCompleteShopManager shop = shopObject.AddComponent<LevelCompleteShopManager>();
         shop.players = Enumerable.Range(0, 9).Select(i => Character("Preview " + i, room, 3 * i)).ToArray();
         shop.Camera = Obj("ShopCamera", room, 0, 2, -5);
-        GameObject loot = Obj("LootPanel", endPanel, active: false);
+        GameObject loot = Obj("LootPanel", canvas, active: false);
         shop.subShopPanel = loot;
         shop.Buttons = Enumerable.Range(1, 9).Select(i => Chest("Chest " + i, loot)).ToArray();
         shop.keys = Enumerable.Range(1, 3).Select(i => Obj("ShopKey " + i, loot)).ToArray();

@@ -3,10 +3,11 @@ using UnityEngine;
 // Opens the example's scene at a level, as the game starts it, and plays it.
 static class Game
 {
-    public static GameManager Open(int level, bool lost = false)
+    public static GameManager Open(int level, bool lost = false, System.Action prefs = null)
     {
         PlayerPrefs.DeleteAll();
         if (level > 0) PlayerPrefs.SetInt("LevelNo", level);
+        prefs?.Invoke();
         GameManager.LostLevel = lost;
         AndroidJavaObject.calls.Clear();
         Engine.Open(Scene.Build);

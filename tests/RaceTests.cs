@@ -95,11 +95,11 @@ public class RaceTests
     [Fact]
     public void PlayerPutsOnTheChosenCharacterAndBracelets()
     {
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("Selected", 2);
-        PlayerPrefs.SetInt("Selectedbrec", 1);
-        Engine.Open(Scene.Build);
-        Game.Frames(1);
+        Game.Open(1, prefs: () =>
+        {
+            PlayerPrefs.SetInt("Selected", 2);
+            PlayerPrefs.SetInt("Selectedbrec", 1);
+        });
 
         Transform model = GameObject.Find("Player").transform.GetChild(0);
         Assert.Equal(2, model.childCount);

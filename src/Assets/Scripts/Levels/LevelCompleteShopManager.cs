@@ -190,6 +190,15 @@ public class LevelCompleteShopManager : MonoBehaviour
     }
     public void GetInstanLoot()
     {
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            jo.Call("InstantLoot");
+        }
+    }
+    public void InstantLoot_CallBack()
+    {
+        CompleteMethod(true, "Android");
     }
     private void CompleteMethod(bool completed, string advertiser)
     {
