@@ -107,6 +107,7 @@ public static class Scene
         GameObject finishLine = Box("FinishLine", level, 0, 0, 0, 30, 10, 1, true, 14);
         GameObject finishBuildings = Obj("FinishLineBuildings", level);
         Box("Building Finish", finishBuildings, 0, -10, 10, 20, 20, 20);
+        Box("FinishWall", finishBuildings, 0, 5, 20.5f, 20, 10, 1);
         GameObject spawns = Obj("Spawns", null);
         for (int i = 0; i < 10; i++) Obj("Spawn " + i, spawns, 0, 1, 2 + 20 * i);
 
