@@ -21,7 +21,6 @@ public class GameManagerTests
     [InlineData(2, "02", "Pattern 1")]
     public void FirstLevelsBuildTheirOwnPatternWithTheEnemiesOff(int level, string stage, string pattern)
     {
-        PlayerPrefs.SetInt("Coins", 0);
         Game.Open(level);
 
         Assert.Equal(stage, Game.Text("Stage"));

@@ -138,7 +138,7 @@ namespace UnityEngine
         public static float deltaTime => 0.02f * timeScale;
     }
 
-    public enum KeyCode { A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
+    public enum KeyCode { A }
 
     public static class Input
     {

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original, Transform parent, bool worldPositionStays)
         {
             GameObject copy = original.Copy(parent);
-            if (worldPositionStays) copy.transform.position = original.transform.position;
             Engine.AwakeNew();
             return copy;
         }
