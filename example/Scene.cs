@@ -99,7 +99,7 @@ public static class Scene
         Box("Slide", patterns[2], 0, 0.6f, 10, 20, 0.4f, 1, true, 12);
         Box("billboard_mesh", patterns[2], 0, 0.5f, 24, 20, 2, 0.2f, true);
         Box("JumpBoost", patterns[3], 0, 0.5f, 12, 20, 1, 1, true, 11);
-        Box("MeshCollider", patterns[3], 0, 0.5f, 31, 20, 1, 0.2f, true, 13);
+        Box("MeshCollider", patterns[3], 0, 1.5f, 31, 20, 1, 0.2f, true, 13);
 
         GameObject level = Obj("Level", null);
         GameObject patternPosition = Obj("PatternPosition", level);

@@ -159,11 +159,11 @@ public class GameManagerTests
     }
 
     [Fact]
-    public void KeyAClearsTheSavedProgress()
+    public void KeyADuringPlayKeepsTheSavedProgress()
     {
         Game.Open(7);
         Engine.Press(KeyCode.A);
         Game.Frames(1);
-        Assert.Equal(0, PlayerPrefs.GetInt("LevelNo"));
+        Assert.Equal(7, PlayerPrefs.GetInt("LevelNo"));
     }
 }

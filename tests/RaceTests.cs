@@ -77,6 +77,31 @@ public class RaceTests
         Assert.Equal(3f, Game.Animator(player).GetFloat("Move"));
     }
 
+    [Theory]
+    [InlineData(1, "Player")]
+    [InlineData(3, "Enemy")]
+    public void ARacerInTheAirWhereTheFogEndsRunsOn(int level, string racerName)
+    {
+        Play(level);
+        GameObject racer = Racer(racerName);
+        GameObject.Find("VerticalFog").transform.position = new Vector3(0, -8, 17.5f - 500);
+        racer.transform.position = new Vector3(racer.transform.position.x, 0.5f, 17);
+        Game.Animator(racer).SetBool("On Air", true);
+        Game.Frames(2);
+        Assert.True(racer.transform.position.z > 17);
+    }
+
+    [Fact]
+    public void TheObstacleOnPattern3sRaisedRoofIsInTheWay()
+    {
+        Game.Open(3, lost: true, prefs: () => GameManager.patternNum = new System.Collections.Generic.List<int> { 3 });
+        Game.Click("GameManager", "OffScripts", "true");
+        GameObject player = GameObject.Find("Player");
+        player.transform.position = new Vector3(0, 1.5f, 26);
+        Game.Frames(1);
+        Assert.Equal(3f, Game.Animator(player).GetFloat("Move"));
+    }
+
     [Fact]
     public void FogOrAWallUnderLeftPutsThePlayerOnTheNearestRespawnPoint()
     {

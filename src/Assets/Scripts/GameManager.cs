@@ -128,10 +128,12 @@ public class GameManager : MonoBehaviour
     }
     void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.A))
         {
             PlayerPrefs.DeleteAll();
         }
+#endif
 
     }
 

@@ -108,9 +108,9 @@ public float Speed;
                 JumpCheckForward = false;
                 Jump();
             }
-            else if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1), -Vector3.up, out hit,200) &&
+            else if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1), -Vector3.up, out RaycastHit hitAhead,200) &&
                     player.GetComponent<Animator>().GetBool("On Air") &&
-                    Vector3.Distance(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1), hit.point) < 1)
+                    Vector3.Distance(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1), hitAhead.point) < 1)
                 {
                     transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + 0.02f);
                     _rigidbody.AddForce(transform.up * 200 * Time.deltaTime);
