@@ -100,7 +100,7 @@ public class GameManager : MonoBehaviour
         {
             PlayerPrefs.SetInt("LevelNo", 1);
             GameObject PointGame = Instantiate(Patterns[0], PatternPosition.transform, false);
-            FinishLine.transform.position = PointGame.transform.Find("END").gameObject.transform.position;
+            FinishLine.transform.position = PointGame.transform.Find("END").position;
             FinishLineBuildings.transform.position = FinishLine.transform.position;
             Enemies.SetActive(false);
             ChasedEnemy.SetActive(false);
@@ -110,7 +110,7 @@ public class GameManager : MonoBehaviour
             Enemies.SetActive(false);
             ChasedEnemy.SetActive(false);
             GameObject PointGame = Instantiate(Patterns[1], PatternPosition.transform, false);
-            FinishLine.transform.position = PointGame.transform.Find("END").gameObject.transform.position;
+            FinishLine.transform.position = PointGame.transform.Find("END").position;
             FinishLineBuildings.transform.position = FinishLine.transform.position;
         }
         else
@@ -155,15 +155,15 @@ public class GameManager : MonoBehaviour
                 else if(i == 1)
                 {
                     
-                    pattern = Instantiate(Patterns[patternNum[i]], pattern.transform.Find("END").transform, false); ;
+                    pattern = Instantiate(Patterns[patternNum[i]], pattern.transform.Find("END"), false);
                 }
                 else
                 {
                   
-                    pattern = Instantiate(Patterns[patternNum[i]], pattern.transform.Find("END").transform, false); ;
+                    pattern = Instantiate(Patterns[patternNum[i]], pattern.transform.Find("END"), false);
                 }
             }
-            FinishLine.transform.position = pattern.transform.Find("END").gameObject.transform.position;
+            FinishLine.transform.position = pattern.transform.Find("END").position;
             FinishLineBuildings.transform.position = FinishLine.transform.position;
         }
         else
@@ -177,16 +177,16 @@ public class GameManager : MonoBehaviour
             {
                 r = UnityEngine.Random.Range(2, Patterns.Length);
                 patternNum.Add(r);
-                PointGame = Instantiate(Patterns[r], PointGame.transform.Find("END").gameObject.transform, false);
+                PointGame = Instantiate(Patterns[r], PointGame.transform.Find("END"), false);
             }
             if (PlayerPrefs.GetInt("LevelNo") >= 10)
             {
                 r = UnityEngine.Random.Range(2, Patterns.Length);
                 patternNum.Add(r);
-                PointGame = Instantiate(Patterns[r], PointGame.transform.Find("END").gameObject.transform, false);
+                PointGame = Instantiate(Patterns[r], PointGame.transform.Find("END"), false);
             }
             LastPattern = PointGame;
-            FinishLine.transform.position = PointGame.transform.Find("END").gameObject.transform.position;
+            FinishLine.transform.position = PointGame.transform.Find("END").position;
             FinishLineBuildings.transform.position = FinishLine.transform.position;
         }
 
@@ -239,8 +239,8 @@ public class GameManager : MonoBehaviour
             GameObject BlocksGameobjects = GameObject.Find("Blocks");
             for (int i = 0; i < EnemesGameobjects.transform.childCount; i++)
             {
-                EnemesGameobjects.transform.GetChild(i).transform.position = BlocksGameobjects.transform.GetChild(i).GetChild(0).transform.position;
-                EnemesGameobjects.transform.GetChild(i).transform.position = new Vector3(EnemesGameobjects.transform.GetChild(i).transform.position.x, EnemesGameobjects.transform.GetChild(i).transform.position.y - 2, EnemesGameobjects.transform.GetChild(i).transform.position.z);
+                EnemesGameobjects.transform.GetChild(i).position = BlocksGameobjects.transform.GetChild(i).GetChild(0).position;
+                EnemesGameobjects.transform.GetChild(i).position = new Vector3(EnemesGameobjects.transform.GetChild(i).position.x, EnemesGameobjects.transform.GetChild(i).position.y - 2, EnemesGameobjects.transform.GetChild(i).position.z);
                 EnemesGameobjects.transform.GetChild(i).gameObject.SetActive(true);
                
             }
@@ -253,7 +253,7 @@ public class GameManager : MonoBehaviour
         Enemy[] Names = FindObjectsOfType<Enemy>();
         foreach (var item in Names)
         {
-            item.gameObject.transform.GetChild(2).GetChild(1).gameObject.GetComponent<Text>().text = names[UnityEngine.Random.Range(0, names.Length)];
+            item.transform.GetChild(2).GetChild(1).gameObject.GetComponent<Text>().text = names[UnityEngine.Random.Range(0, names.Length)];
         }
     }
 
@@ -293,17 +293,17 @@ public class GameManager : MonoBehaviour
             {
                 PlayerPositiontext.text = "" + TrueIndex;
                 Playerindex = TrueIndex;
-                if ((TrueIndex) == 1)
+                if (TrueIndex == 1)
                 {
                     player.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
                     PlayerPositiontext.text += " 名次";
                 }
-                else if ((TrueIndex) == 2)
+                else if (TrueIndex == 2)
                 {
                     PlayerPositiontext.text += " 名次";
                     player.transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
                 }
-                else if ((TrueIndex) == 3)
+                else if (TrueIndex == 3)
                 {
                     PlayerPositiontext.text += " 名次";
                     player.transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
@@ -317,17 +317,17 @@ public class GameManager : MonoBehaviour
             else
             {
                 TotalPlayer[Index].transform.GetChild(2).GetChild(0).gameObject.GetComponent<Text>().text = "" + TrueIndex;
-                if ((TrueIndex) == 1)
+                if (TrueIndex == 1)
                 {
                     TotalPlayer[Index].transform.GetChild(2).GetChild(0).gameObject.GetComponent<Text>().text += " 名次";
                     TotalPlayer[Index].transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
                 }
-                else if ((TrueIndex) == 2)
+                else if (TrueIndex == 2)
                 {
                     TotalPlayer[Index].transform.GetChild(2).GetChild(0).gameObject.GetComponent<Text>().text += " 名次";
                     TotalPlayer[Index].transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
                 }
-                else if ((TrueIndex) == 3)
+                else if (TrueIndex == 3)
                 {
                     TotalPlayer[Index].transform.GetChild(2).GetChild(0).gameObject.GetComponent<Text>().text += " 名次";
                     TotalPlayer[Index].transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
@@ -354,7 +354,7 @@ public class GameManager : MonoBehaviour
         CancelInvoke("SetCurrentPostion");
         Time.timeScale = 0f;
         Camera.main.transform.parent.GetComponent<CameraFollow>().enabled = false;
-        Camera.main.transform.parent.transform.position = new Vector3(player.transform.position.x + 1.7f, player.transform.position.y - 4f, Camera.main.transform.parent.transform.position.z);
+        Camera.main.transform.parent.position = new Vector3(player.transform.position.x + 1.7f, player.transform.position.y - 4f, Camera.main.transform.parent.position.z);
         Camera.main.transform.parent.GetComponent<Animator>().enabled = true;
         FinatPositionText.text = "" + Playerindex;
         if (Playerindex == 1)

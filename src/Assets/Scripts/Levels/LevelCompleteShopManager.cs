@@ -19,12 +19,12 @@ public class LevelCompleteShopManager : MonoBehaviour
     private int KeysLeft = 3;
     private void Start()
     {
-        Coinstext.text = ($"{PlayerPrefs.GetInt("Coins")}");
+        Coinstext.text = $"{PlayerPrefs.GetInt("Coins")}";
         Camera.transform.position = new Vector3(players[PlayerPrefs.GetInt("UnlockedCH")].transform.position.x,
             Camera.transform.position.y, Camera.transform.position.z);
         for (int i = 0; i < Buttons.Length; i++)
         {
-            Buttons[i].transform.GetChild(1).transform.GetChild(0).GetComponent<Text>().text = ($"{coinsNumbers[Random.Range(0, coinsNumbers.Length)]}");
+            Buttons[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = $"{coinsNumbers[Random.Range(0, coinsNumbers.Length)]}";
         }
         characterNum = Random.Range(0, 9);
         trailNum = Random.Range(0, 9);
@@ -126,7 +126,7 @@ public class LevelCompleteShopManager : MonoBehaviour
     {
         Debug.Log($"{0} {numb} {characterNum}");
         yield return new WaitForSeconds(0.5f);
-        Coinstext.text = ($"{PlayerPrefs.GetInt("Coins")}");
+        Coinstext.text = $"{PlayerPrefs.GetInt("Coins")}";
         Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
         Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
         Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
@@ -137,7 +137,7 @@ public class LevelCompleteShopManager : MonoBehaviour
         yield return new WaitForSeconds(0.7f);
         if (Buttons[numb].transform.GetChild(1).gameObject.GetComponent<CanvasGroup>().alpha == 0)
         {
-            Coinstext.text = ($"{PlayerPrefs.GetInt("Coins")}");
+            Coinstext.text = $"{PlayerPrefs.GetInt("Coins")}";
             Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
             Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
             Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
@@ -170,8 +170,8 @@ public class LevelCompleteShopManager : MonoBehaviour
     }
     private void threeMethod(bool completed, string advertiser)
     {
-        Debug.Log(string.Concat("Closed rewarded from: "
-          + advertiser + " -> Completed " + completed));
+        Debug.Log("Closed rewarded from: "
+          + advertiser + " -> Completed " + completed);
 
         if (completed)
         {
@@ -202,8 +202,8 @@ public class LevelCompleteShopManager : MonoBehaviour
     }
     private void CompleteMethod(bool completed, string advertiser)
     {
-        Debug.Log(string.Concat("Closed rewarded from: "
-          + advertiser + " -> Completed " + completed));
+        Debug.Log("Closed rewarded from: "
+          + advertiser + " -> Completed " + completed);
 
         if (completed)
         {

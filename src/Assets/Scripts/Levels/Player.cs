@@ -450,7 +450,7 @@ public class Player : MonoBehaviour {
         }
         for (int i = 0; i < Spawns.Count; i++)
         {
-            SpawnPositions.Add(Spawns[i].gameObject);
+            SpawnPositions.Add(Spawns[i]);
         }
         
         for (int i = 0; i < SpawnPositions.Count; i++)
@@ -464,12 +464,12 @@ public class Player : MonoBehaviour {
     }
     public void ChangeCH()
     {
-        GameObject ss = Instantiate(players[PlayerPrefs.GetInt("Selected")].gameObject, transform.GetChild(0).transform, false);
+        GameObject ss = Instantiate(players[PlayerPrefs.GetInt("Selected")], transform.GetChild(0), false);
         Destroy(transform.GetChild(0).GetChild(1).gameObject);
         lefthand= ss.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:LeftShoulder/mixamorig:LeftArm/mixamorig:LeftForeArm/mixamorig:LeftHand").gameObject;
         
         righthand= ss.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:RightShoulder/mixamorig:RightArm/mixamorig:RightForeArm/mixamorig:RightHand").gameObject;
-        Instantiate(Breclets[PlayerPrefs.GetInt("Selectedbrec")].gameObject, lefthand.transform, false);
-        Instantiate(Breclets[PlayerPrefs.GetInt("Selectedbrec")].gameObject, righthand.transform, false);
+        Instantiate(Breclets[PlayerPrefs.GetInt("Selectedbrec")], lefthand.transform, false);
+        Instantiate(Breclets[PlayerPrefs.GetInt("Selectedbrec")], righthand.transform, false);
     }
 }
