@@ -99,8 +99,8 @@ public class GameManager : MonoBehaviour
         if (PlayerPrefs.GetInt("LevelNo", 1) == 1)
         {
             PlayerPrefs.SetInt("LevelNo", 1);
-            GameObject PointGame = Instantiate(Patterns[0], PatternPosition.transform, false);
-            FinishLine.transform.position = PointGame.transform.Find("END").position;
+            GameObject PlacedPattern = Instantiate(Patterns[0], PatternPosition.transform, false);
+            FinishLine.transform.position = PlacedPattern.transform.Find("END").position;
             FinishLineBuildings.transform.position = FinishLine.transform.position;
             Enemies.SetActive(false);
             ChasedEnemy.SetActive(false);
@@ -109,8 +109,8 @@ public class GameManager : MonoBehaviour
         {
             Enemies.SetActive(false);
             ChasedEnemy.SetActive(false);
-            GameObject PointGame = Instantiate(Patterns[1], PatternPosition.transform, false);
-            FinishLine.transform.position = PointGame.transform.Find("END").position;
+            GameObject PlacedPattern = Instantiate(Patterns[1], PatternPosition.transform, false);
+            FinishLine.transform.position = PlacedPattern.transform.Find("END").position;
             FinishLineBuildings.transform.position = FinishLine.transform.position;
         }
         else
@@ -172,21 +172,21 @@ public class GameManager : MonoBehaviour
             int r;
             r = UnityEngine.Random.Range(2, Patterns.Length);
             patternNum.Add(r);
-            GameObject PointGame = Instantiate(Patterns[r], PatternPosition.transform, false);
+            GameObject PlacedPattern = Instantiate(Patterns[r], PatternPosition.transform, false);
             if (PlayerPrefs.GetInt("LevelNo") <= 10)
             {
                 r = UnityEngine.Random.Range(2, Patterns.Length);
                 patternNum.Add(r);
-                PointGame = Instantiate(Patterns[r], PointGame.transform.Find("END"), false);
+                PlacedPattern = Instantiate(Patterns[r], PlacedPattern.transform.Find("END"), false);
             }
             if (PlayerPrefs.GetInt("LevelNo") >= 10)
             {
                 r = UnityEngine.Random.Range(2, Patterns.Length);
                 patternNum.Add(r);
-                PointGame = Instantiate(Patterns[r], PointGame.transform.Find("END"), false);
+                PlacedPattern = Instantiate(Patterns[r], PlacedPattern.transform.Find("END"), false);
             }
-            LastPattern = PointGame;
-            FinishLine.transform.position = PointGame.transform.Find("END").position;
+            LastPattern = PlacedPattern;
+            FinishLine.transform.position = PlacedPattern.transform.Find("END").position;
             FinishLineBuildings.transform.position = FinishLine.transform.position;
         }
 
@@ -250,8 +250,8 @@ public class GameManager : MonoBehaviour
     // To get names from random pool to give each round a different experience
     private void SetNames()
     {
-        Enemy[] Names = FindObjectsOfType<Enemy>();
-        foreach (var item in Names)
+        Enemy[] AllEnemies = FindObjectsOfType<Enemy>();
+        foreach (var item in AllEnemies)
         {
             item.transform.GetChild(2).GetChild(1).gameObject.GetComponent<Text>().text = names[UnityEngine.Random.Range(0, names.Length)];
         }

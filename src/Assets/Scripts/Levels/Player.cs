@@ -464,11 +464,11 @@ public class Player : MonoBehaviour {
     }
     public void ChangeCH()
     {
-        GameObject ss = Instantiate(players[PlayerPrefs.GetInt("Selected")], transform.GetChild(0), false);
+        GameObject character = Instantiate(players[PlayerPrefs.GetInt("Selected")], transform.GetChild(0), false);
         Destroy(transform.GetChild(0).GetChild(1).gameObject);
-        lefthand= ss.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:LeftShoulder/mixamorig:LeftArm/mixamorig:LeftForeArm/mixamorig:LeftHand").gameObject;
+        lefthand= character.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:LeftShoulder/mixamorig:LeftArm/mixamorig:LeftForeArm/mixamorig:LeftHand").gameObject;
         
-        righthand= ss.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:RightShoulder/mixamorig:RightArm/mixamorig:RightForeArm/mixamorig:RightHand").gameObject;
+        righthand= character.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:RightShoulder/mixamorig:RightArm/mixamorig:RightForeArm/mixamorig:RightHand").gameObject;
         Instantiate(Breclets[PlayerPrefs.GetInt("Selectedbrec")], lefthand.transform, false);
         Instantiate(Breclets[PlayerPrefs.GetInt("Selectedbrec")], righthand.transform, false);
     }
